@@ -1,0 +1,10 @@
+using UnityEngine;
+
+// Registers every scene and prefab the scripts load, each built in code.
+internal static class Scenes
+{
+    internal static void Register()
+    {
+        Engine.scenes["NewUI"] = MenuScene.Build;
+    }
+}
