@@ -20,20 +20,18 @@ internal class GameConsole
 
     public bool Idle { get { lock (lines) return current == null && lines.Count == 0; } }
 
-    // Called once before each frame: runs commands until one has to wait for frames.
+    // Called once before each frame: a command, like a user's action, takes at least one frame.
     public void Frame()
     {
-        while (true)
+        if (current == null)
         {
-            if (current == null)
-            {
-                string line;
-                lock (lines) { if (lines.Count == 0) return; line = lines.Dequeue(); }
-                current = Run(line.Trim()).GetEnumerator();
-            }
-            if (current.MoveNext()) return;
-            current = null;
+            string line;
+            lock (lines) { if (lines.Count == 0) return; line = lines.Dequeue(); }
+            current = Run(line.Trim()).GetEnumerator();
         }
+        try { if (current.MoveNext()) return; }
+        catch (Exception e) { Debug.LogException(e); }
+        current = null;
     }
 
     IEnumerable Run(string line)
