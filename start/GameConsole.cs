@@ -83,12 +83,14 @@ internal class GameConsole
         foreach (var d in GUI.drawn) output(d);
     }
 
-    void ShowTree(GameObject g)
+    // A card lying face down shows its back only: what is printed on its face stays hidden.
+    void ShowTree(GameObject g, bool hidden = false)
     {
         if (!g.activeInHierarchy) return;
-        var shown = g.components.Select(c => c.Shows()).Where(s => s != null).ToList();
+        var shown = hidden ? new List<string>() : g.components.Select(c => c.Shows()).Where(s => s != null).ToList();
         output(Engine.PathOf(g) + (shown.Count > 0 ? ": " + string.Join(", ", shown) : ""));
-        foreach (Transform child in g.transform) ShowTree(child.gameObject);
+        hidden |= shown.Contains("sprite Card Back");
+        foreach (Transform child in g.transform) ShowTree(child.gameObject, hidden);
     }
 
     // Unity gives a click to the topmost graphic: a later active sibling, of the target or of one

@@ -6,5 +6,7 @@ internal static class Scenes
     internal static void Register()
     {
         Engine.scenes["NewUI"] = MenuScene.Build;
+        Engine.scenes["RevisedMatch"] = MatchScene.Build;
+        MatchScene.RegisterPrefabs();
     }
 }

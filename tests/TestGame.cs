@@ -41,6 +41,7 @@ internal static class TestGame
     internal static void Open(string scene, bool demoPanel = false)
     {
         Network.Disconnect();
+        Match2.lockActions = 0;
         foreach (string db in Directory.GetFiles(DataPath, "*.db", SearchOption.AllDirectories)) File.Delete(db);
         Program.CreateMissingDatabases(DataPath);
         SceneManager.Load(scene, LoadSceneMode.Single);
