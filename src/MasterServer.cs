@@ -299,7 +299,7 @@ public class MasterServer : MonoBehaviour
 
         chatBox.RecieveMessage("Querying DB", "DEBUG");
 
-        string query = "select UserName, Score From UserInfo Group BY Score Order By Score desc limit 100;";
+        string query = "select UserName, Score From UserInfo Order By Score desc limit 100;";
         SqliteConnection cn = new SqliteConnection(dbConn);
         SqliteCommand cmd = new SqliteCommand(query, cn);
 

@@ -3,7 +3,8 @@ using UnityEngine;
 public class NetworkInfo
 {
     // Client semi-properties
-    static string mSAddr = "203.0.113.10";
+    // The setting EOS_MASTER_SERVER names the master server; the written address is the fallback.
+    static string mSAddr = System.Environment.GetEnvironmentVariable("EOS_MASTER_SERVER") ?? "203.0.113.10";
     static int mSPort = 25001;
     static float mSPingWaitTime = 5f;
     static float mSConnectWaitTime = 30f;

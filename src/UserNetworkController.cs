@@ -80,7 +80,8 @@ public class UserNetworkController : MonoBehaviour
         if (Menu.menuObjects[8].active == true) //forgot password
         {
             Debug.Log("We resetting a password?: " + Menu.menuObjects[8].active);
-            RequestPasswordInfoCheck(PasswordChange.script.GetUsername(), PasswordChange.script.GetSecQ1(), PasswordChange.script.GetSecQ2());
+            // The server keeps the answers hashed with their salts, so the salts are asked for first.
+            RequestRecoverySalt();
         }
         if (Menu.menuObjects[7].active == true) //create account
         {

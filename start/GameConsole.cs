@@ -123,7 +123,7 @@ internal class GameConsole
 
     void Type(string rest)
     {
-        var parts = Split(rest, " = ");
+        var parts = Split(rest, "=");
         var g = Target(parts[0]);
         if (g == null) return;
         var tmp = g.GetComponent<TMP_InputField>();
@@ -146,7 +146,7 @@ internal class GameConsole
 
     void Slide(string rest)
     {
-        var parts = Split(rest, " = ");
+        var parts = Split(rest, "=");
         var g = Target(parts[0]);
         var slider = g == null ? null : g.GetComponent<Slider>();
         if (slider == null) { if (g != null) output("refused: " + parts[0] + " is not a slider"); return; }
@@ -173,7 +173,7 @@ internal class GameConsole
     // Press on the first object, move the mouse onto the second over a few frames, release.
     IEnumerable Drag(string rest)
     {
-        var parts = Split(rest, " -> ");
+        var parts = Split(rest, "->");
         var from = WorldObject(parts[0]);
         var to = from == null ? null : WorldObject(parts[1]);
         if (to == null) yield break;

@@ -7,6 +7,8 @@ internal static class Scenes
     {
         Engine.scenes["NewUI"] = MenuScene.Build;
         Engine.scenes["RevisedMatch"] = MatchScene.Build;
+        Engine.scenes["MasterServer"] = ServerScene.Build;
         MatchScene.RegisterPrefabs();
+        ServerScene.RegisterPrefabs();
     }
 }

@@ -128,7 +128,8 @@ namespace UnityEngine
                 {
                     if (!c.ConnectAsync(IP, remotePort).Wait(5000)) throw new TimeoutException();
                     var peer = new Peer { client = c, writer = new BinaryWriter(c.GetStream()) };
-                    int id = new BinaryReader(c.GetStream()).ReadInt32();
+                    var welcome = new BinaryReader(c.GetStream());
+                    int id = BitConverter.ToInt32(welcome.ReadBytes(welcome.ReadInt32()), 0);
                     inbox.Enqueue(() =>
                     {
                         if (s != session) { c.Close(); return; }
