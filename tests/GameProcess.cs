@@ -22,6 +22,7 @@ internal sealed class GameProcess : IDisposable
             UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true
         };
         info.EnvironmentVariables["EOS_DATA_PATH"] = data;
+        Processes++;
         process = Process.Start(info);
         process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
         process.BeginOutputReadLine();
@@ -52,10 +53,24 @@ internal sealed class GameProcess : IDisposable
         return line;
     }
 
+    // Shows everything under PATH: the lines that show prints, in order.
+    internal string[] ShowAll(string path)
+    {
+        int from = Lines().Length;
+        Send("show " + path, "show end-of-show");
+        Until(() => Lines().Skip(from).Contains("no object end-of-show"));
+        return Lines().Skip(from).TakeWhile(l => l != "no object end-of-show").Where(l => l.StartsWith(path)).ToArray();
+    }
+
+    // Stops the process without ending it, so that it no longer answers.
+    internal void Freeze() { Process.Start("kill", "-STOP " + process.Id).WaitForExit(); }
+
     public void Dispose()
     {
+        Processes--;
         try
         {
+            Process.Start("kill", "-CONT " + process.Id).WaitForExit();
             Send("quit");
             if (!process.WaitForExit(5000)) process.Kill();
         }

@@ -51,9 +51,18 @@ internal static class TestGame
         Frames(2);
     }
 
+    // While other processes take part, frames keep to real time, as theirs do.
+    internal static int Processes;
+    static bool Paced { get { return Processes > 0; } }
+
     internal static void Frames(int n)
     {
-        for (int i = 0; i < n; i++) { Console.Frame(); Engine.Step(1f / 60); }
+        for (int i = 0; i < n; i++)
+        {
+            Console.Frame();
+            Engine.Step(1f / 60);
+            if (Paced) Thread.Sleep(16);
+        }
     }
 
     // Runs console commands, each to its end.
@@ -74,7 +83,7 @@ internal static class TestGame
         {
             Assert.True(DateTime.Now < end, "timed out; log:\n" + string.Join("\n", Logged()));
             Frames(1);
-            Thread.Sleep(2);
+            if (!Paced) Thread.Sleep(2);
         }
     }
 
