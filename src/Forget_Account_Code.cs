@@ -52,7 +52,7 @@ public class Forget_Account_Code : MonoBehaviour {
         }
 
         else {
-            message.DisplayMessage("Email address not found.\\n Please double check email address", 5f);
+            message.DisplayMessage("Email address not found.\n Please double check email address", 5f);
         }
     }
 }

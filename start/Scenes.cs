@@ -8,6 +8,9 @@ internal static class Scenes
         Engine.scenes["NewUI"] = MenuScene.Build;
         Engine.scenes["RevisedMatch"] = MatchScene.Build;
         Engine.scenes["MasterServer"] = ServerScene.Build;
+        Engine.scenes["SaveEOS"] = OldMenuScene.Build;
+        Engine.scenes["Tutorials"] = OldMenuScene.BuildTutorials;
+        Engine.scenes["PresentationScene"] = OldMenuScene.BuildPresentation;
         MatchScene.RegisterPrefabs();
         ServerScene.RegisterPrefabs();
     }
