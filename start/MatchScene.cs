@@ -25,12 +25,7 @@ internal static class MatchScene
 
         var ui = Obj("Match UI", null).transform;
         Obj("Cover Panel", ui).AddComponent<Image>();
-        var scoreboard = Add<NewScoreboard>("NewScoreboard", ui);
-        scoreboard.usernames = Text("Usernames", scoreboard.transform);
-        scoreboard.round1 = Text("Round 1", scoreboard.transform);
-        scoreboard.round2 = Text("Round 2", scoreboard.transform);
-        scoreboard.round3 = Text("Round 3", scoreboard.transform);
-        Button("Scores", ui, scoreboard.ToggleVisible);
+        Button("Scores", ui, Scoreboard(ui).ToggleVisible);
         ChatBox(ui);
         Text("Text", Add<Timer>("Timer", ui).transform);
         Text("FPSText", ui).gameObject.AddComponent<FPSText>();
@@ -87,6 +82,16 @@ internal static class MatchScene
     }
 
     static T Get<T>(Transform parent, string path) { return parent.Find(path).GetComponent<T>(); }
+
+    internal static NewScoreboard Scoreboard(Transform parent)
+    {
+        var scoreboard = Add<NewScoreboard>("NewScoreboard", parent);
+        scoreboard.usernames = Text("Usernames", scoreboard.transform);
+        scoreboard.round1 = Text("Round 1", scoreboard.transform);
+        scoreboard.round2 = Text("Round 2", scoreboard.transform);
+        scoreboard.round3 = Text("Round 3", scoreboard.transform);
+        return scoreboard;
+    }
 
     internal static ChatBox ChatBox(Transform parent)
     {

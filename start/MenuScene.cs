@@ -73,19 +73,8 @@ internal static class MenuScene
         Back(settingsPage.transform, menu, 1);
 
         var storePage = Obj("Store Page", r, false);
-        var store = storePage.AddComponent<Store_Code>();
-        var st = storePage.transform;
-        Toggle("10 Coins for $10", st, false, store.tenforTen_Changed);
-        Toggle("25 Coins for $20", st, false, store.twentyFiveforTwenty_Changed);
-        Toggle("75 Coins for $50", st, false, store.SeventyFiveForFifty_Changed);
-        Toggle("150 Coins for $100", st, false, store.onefiftyforOneHundred_Changed);
-        store.coinTextBox = LegacyField("Coins", st);
-        store.dollarTextBox = LegacyField("Dollars", st);
-        Button("Buy", st, store.buyStuff);
-        store.message = MessageText(st);
-        store.storeStuff = storePage;
-        store.mainMenuStuff = main.gameObject;
-        Back(st, menu, 1);
+        Store(storePage, MessageText(storePage.transform), main.gameObject);
+        Back(storePage.transform, menu, 1);
 
         var creation = Obj("AccountCreation", r, false);
         var accountCreation = creation.AddComponent<AccountCreation>();
@@ -158,6 +147,22 @@ internal static class MenuScene
         Button("Previous", page.transform, tutorial.PreviousImage);
         Button("Return", page.transform, tutorial.ReturnMainMenu);
         return tutorial;
+    }
+
+    // The store's offers, totals and buy button (on both menus).
+    internal static void Store(GameObject page, Message message, GameObject mainMenu)
+    {
+        var store = page.AddComponent<Store_Code>();
+        Toggle("10 Coins for $10", page.transform, false, store.tenforTen_Changed);
+        Toggle("25 Coins for $20", page.transform, false, store.twentyFiveforTwenty_Changed);
+        Toggle("75 Coins for $50", page.transform, false, store.SeventyFiveForFifty_Changed);
+        Toggle("150 Coins for $100", page.transform, false, store.onefiftyforOneHundred_Changed);
+        store.coinTextBox = LegacyField("Coins", page.transform);
+        store.dollarTextBox = LegacyField("Dollars", page.transform);
+        Button("Buy", page.transform, store.buyStuff);
+        store.message = message;
+        store.storeStuff = page;
+        store.mainMenuStuff = mainMenu;
     }
 
     internal static Message MessageText(Transform parent)

@@ -82,17 +82,7 @@ internal static class OldMenuScene
         boardCode.six = places[5]; boardCode.seven = places[6]; boardCode.eight = places[7]; boardCode.nine = places[8]; boardCode.ten = places[9];
         Button("Close", board.transform, () => { boardCode.clearNums(); Show(board, main); });
 
-        var store = storePanel.AddComponent<Store_Code>();
-        Toggle("10 Coins for $10", storePanel.transform, false, store.tenforTen_Changed);
-        Toggle("25 Coins for $20", storePanel.transform, false, store.twentyFiveforTwenty_Changed);
-        Toggle("75 Coins for $50", storePanel.transform, false, store.SeventyFiveForFifty_Changed);
-        Toggle("150 Coins for $100", storePanel.transform, false, store.onefiftyforOneHundred_Changed);
-        store.coinTextBox = LegacyField("Coins", storePanel.transform);
-        store.dollarTextBox = LegacyField("Dollars", storePanel.transform);
-        store.message = message;
-        store.storeStuff = storePanel;
-        store.mainMenuStuff = main;
-        Button("Buy", storePanel.transform, store.buyStuff);
+        MenuScene.Store(storePanel, message, main);
         Button("Back", storePanel.transform, () => Show(storePanel, main));
 
         var settings = settingsPanel.AddComponent<Settings_Code>();

@@ -12,11 +12,7 @@ internal static class ServerScene
         var root = Obj("MasterServer", null);
         root.AddComponent<NetworkView>();
         var chat = MatchScene.ChatBox(root.transform);
-        var scoreboard = Add<NewScoreboard>("NewScoreboard", root.transform);
-        scoreboard.usernames = Text("Usernames", scoreboard.transform);
-        scoreboard.round1 = Text("Round 1", scoreboard.transform);
-        scoreboard.round2 = Text("Round 2", scoreboard.transform);
-        scoreboard.round3 = Text("Round 3", scoreboard.transform);
+        MatchScene.Scoreboard(root.transform);
         var master = root.AddComponent<MasterServer>();
         master.chatBox = chat;
 
