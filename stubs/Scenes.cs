@@ -27,7 +27,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { this.data = data; }
         public string name { get { return data == null ? null : data.name; } }
         public bool isLoaded { get { return data != null && data.loaded; } }
-        public bool IsValid() { return data != null; }
     }
 
     public static class SceneManager
@@ -58,7 +57,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetSceneByName(string name) { return new Scene(loaded.FirstOrDefault(s => s.name == name)); }
-        public static Scene GetActiveScene() { return new Scene(active); }
 
         public static bool SetActiveScene(Scene scene)
         {
