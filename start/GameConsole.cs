@@ -97,8 +97,8 @@ internal class GameConsole
     // of its ancestors, that carries an enabled Image covers the target.
     GameObject Target(string path)
     {
-        var g = Find(path);
-        if (g == null || !g.activeInHierarchy) { output("refused: " + path + " is not shown"); return null; }
+        var g = ShownObject(path);
+        if (g == null) return null;
         for (Transform t = g.transform; t.parent != null; t = t.parent)
         {
             var siblings = t.parent.children;
@@ -153,7 +153,7 @@ internal class GameConsole
         slider.value = float.Parse(parts[1], CultureInfo.InvariantCulture);
     }
 
-    GameObject WorldObject(string path)
+    GameObject ShownObject(string path)
     {
         var g = Find(path);
         if (g == null || !g.activeInHierarchy) { output("refused: " + path + " is not shown"); return null; }
@@ -162,7 +162,7 @@ internal class GameConsole
 
     IEnumerable Mouse(string path)
     {
-        var g = WorldObject(path);
+        var g = ShownObject(path);
         if (g == null) yield break;
         Input.mousePosition = g.transform.position;
         Engine.SendToObject(g, "OnMouseDown");
@@ -174,8 +174,8 @@ internal class GameConsole
     IEnumerable Drag(string rest)
     {
         var parts = Split(rest, "->");
-        var from = WorldObject(parts[0]);
-        var to = from == null ? null : WorldObject(parts[1]);
+        var from = ShownObject(parts[0]);
+        var to = from == null ? null : ShownObject(parts[1]);
         if (to == null) yield break;
         Vector3 a = from.transform.position;
         Input.mousePosition = a;
