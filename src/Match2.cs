@@ -493,7 +493,7 @@ public class Match2 : MonoBehaviour{
         yield return new WaitForSeconds(3f);
         UpdateScores();
         yield return new WaitForSeconds(.1f);
-        CameraMovement.script.SetCameraTarget((int)RoundWinner());
+        CameraMovement.script.SetCameraTarget((int)RoundWinner() + 1);
         ChatBox.script.RecieveMessage(playerNames[(int) RoundWinner()] + " won round " + (currRound+1) + " with a score of " + scores[(int) RoundWinner(), currRound] + "!", "EOS");
         TextMessage.script.DisplayMessage(playerNames[(int) RoundWinner()] + " won round " + (currRound+1) + " with a score of " + scores[(int) RoundWinner(), currRound] + "!");
         currRound++;

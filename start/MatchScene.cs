@@ -11,7 +11,7 @@ internal static class MatchScene
 
     internal static void Build()
     {
-        var camera = Obj("Match Camera", null);
+        var camera = Obj("Match Camera", null, new Vector3(0, 0, -1000));
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         var cameraMovement = camera.AddComponent<CameraMovement>();

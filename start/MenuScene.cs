@@ -73,7 +73,7 @@ internal static class MenuScene
         Back(settingsPage.transform, menu, 1);
 
         var storePage = Obj("Store Page", r, false);
-        Store(storePage, MessageText(storePage.transform), main.gameObject);
+        Store(storePage, MessageText(r), main.gameObject);
         Back(storePage.transform, menu, 1);
 
         var creation = Obj("AccountCreation", r, false);

@@ -89,6 +89,7 @@ internal static class OldMenuScene
         settings.mixer = new AudioMixer { name = "MasterMixer" };
         var volume = Add<Slider>("Volume", settingsPanel.transform);
         volume.minValue = -80;
+        volume.maxValue = 0;
         volume.onValueChanged.AddListener(settings.setVolume);
         Toggle("Full Screen", settingsPanel.transform, false, settings.SetFullScreen);
         Button("Back", settingsPanel.transform, () => Show(settingsPanel, main));

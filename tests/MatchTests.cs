@@ -41,6 +41,7 @@ public class MatchTests
         Assert.Equal(30 * players - 10 * players - 1, Deck.script.GetNumCards());
         Assert.Equal(Match.Actor.Player1, Match2.currentPlayersTurn);
         Assert.Same(CameraMovement.script.playerPositions[1], CameraMovement.script.targetPosition);
+        Assert.Equal(-1000f, CameraMovement.script.transform.position.z);
         Assert.Equal(DeckMover.script.Destinations[1].transform.position.x, DeckMover.script.transform.position.x, 1);
         Assert.False(Menu.MainCamera.activeSelf);
         Assert.All(Menu.menuObjects, p => Assert.False(p.activeSelf));
@@ -156,6 +157,7 @@ public class MatchTests
         var first = Match2.scores[0, 0];
         var second = Match2.scores[1, 0];
         string winner = first >= second ? "Player 1" : "Player 2";
+        Assert.Equal("Camera Positions/" + winner, Engine.PathOf(CameraMovement.script.targetPosition));
         Assert.Contains("[EOS]: " + winner + " won round 1 with a score of " + System.Math.Max(first, second) + "!", Text(chat));
         Assert.Contains("[EOS]: " + winner + " won the game with a score of " + System.Math.Max(first, second) + "!", Text(chat));
         Assert.Equal(first == second, Text(chat).Contains("Player 1 Tied for the win!\n"));

@@ -62,7 +62,7 @@ public class MenuTests
         Open("NewUI");
         Menu.script.ChangeMenu(6);
         Do("click Menu/Store Page/Buy");
-        Assert.Equal("You have not selected an amount to buy.", Text("Menu/Store Page/Message"));
+        Assert.Equal("You have not selected an amount to buy.", Text("Menu/Message"));
         Do("click Menu/Store Page/10 Coins for $10", "click Menu/Store Page/75 Coins for $50", "click Menu/Store Page/150 Coins for $100");
         Assert.Equal("235", Get<UnityEngine.UI.InputField>("Menu/Store Page/Coins").text);
         Assert.Equal("160", Get<UnityEngine.UI.InputField>("Menu/Store Page/Dollars").text);
@@ -70,10 +70,15 @@ public class MenuTests
         Assert.Equal("185", Get<UnityEngine.UI.InputField>("Menu/Store Page/Coins").text);
         Assert.Equal("130", Get<UnityEngine.UI.InputField>("Menu/Store Page/Dollars").text);
         Do("click Menu/Store Page/Buy");
-        Assert.StartsWith("You will be taken to a secure PayPal account", Text("Menu/Store Page/Message"));
+        Assert.StartsWith("You will be taken to a secure PayPal account", Text("Menu/Message"));
         Assert.Equal("", Get<UnityEngine.UI.InputField>("Menu/Store Page/Coins").text);
         Assert.True(Shown("Menu/Main Menu Panel"));
         Assert.False(Shown("Menu/Store Page"));
+        var message = Get<TMPro.TMP_Text>("Menu/Message");
+        Wait(4.5f);
+        Assert.True(message.enabled);
+        Wait(1f);
+        Assert.False(message.enabled);
     }
 
     [Fact]

@@ -131,6 +131,18 @@ public class OldMenuTests
     {
         Open("SaveEOS");
         Create("annlee", "annlee@example.com");
+        float volume;
+        var mixer = Get<Settings_Code>("SaveEOS/Settings Panel").mixer;
+        Do("click SaveEOS/Main Menu Panel/Settings", "slide SaveEOS/Settings Panel/Volume = -20");
+        Assert.True(mixer.GetFloat("volumeForMixer", out volume));
+        Assert.Equal(-20f, volume);
+        Do("slide SaveEOS/Settings Panel/Volume = -200");
+        mixer.GetFloat("volumeForMixer", out volume);
+        Assert.Equal(-80f, volume);
+        Do("slide SaveEOS/Settings Panel/Volume = 5");
+        mixer.GetFloat("volumeForMixer", out volume);
+        Assert.Equal(0f, volume);
+        Do("click SaveEOS/Settings Panel/Back");
         Do("click SaveEOS/Main Menu Panel/Local Game", "click SaveEOS/Main Menu Panel/Server");
         Assert.True(Logged("Scene 'BasicMatch' couldn't be loaded because it is not built."));
         Assert.True(Logged("Scene 'ServerScene' couldn't be loaded because it is not built."));
