@@ -47,6 +47,7 @@ public class Create_Account_Code : MonoBehaviour{
             }catch (Exception ex){
                 string errorMessage = ("User Name Lookup: " + ex.Message);
                 message.DisplayMessage(errorMessage,5.0f);
+                return;
             }
             //only process if userName isn't already there
             if (!userCheck){
@@ -82,6 +83,7 @@ public class Create_Account_Code : MonoBehaviour{
                 }catch (Exception ex){
                     string errorMessage = ("Person Insert: " + ex.Message);
                    message.DisplayMessage(errorMessage,5.0f);
+                   return;
 
                 }
                 //get person id
@@ -107,6 +109,7 @@ public class Create_Account_Code : MonoBehaviour{
                 }catch (Exception ex){
                     string errorMessage = ("Grab ID: " + ex.Message);
                     message.DisplayMessage(errorMessage,5.0f);
+                    return;
                 }
 
                 //save username and password
@@ -118,7 +121,8 @@ public class Create_Account_Code : MonoBehaviour{
                 SqliteCommand sqliteCommand2;
                 sqliteCommand2 = new SqliteCommand(sqlstmt2, slqiteConnection3);
                 sqliteCommand2.Parameters.AddWithValue("@USERID", tempID);
-                sqliteCommand2.Parameters.AddWithValue("@PASSWORD", passwordtextBox.text);
+                //only the password's hash is stored, salted with the user's ID
+                sqliteCommand2.Parameters.AddWithValue("@PASSWORD", Hashing.ComputeHash(passwordtextBox.text, tempID));
                 try{
                     slqiteConnection3.Open();
                     SqliteDataReader sqliteDataReader;
@@ -132,6 +136,7 @@ public class Create_Account_Code : MonoBehaviour{
                 }catch (Exception ex){
                     string errorMessage = ("Insert Login: " + ex.Message);
                     message.DisplayMessage(errorMessage,5.0f);
+                    return;
                 }
 
                 message.DisplayMessage("Person Saved",5.0f);

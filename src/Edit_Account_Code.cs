@@ -34,7 +34,6 @@ public class Edit_Account_Code : MonoBehaviour {
                     First_Name_txt.text = myReader.GetString(0);
                     Last_Name_txt.text = myReader.GetString(1);
                     email_txt.text = myReader.GetString(2);
-                    password_txt.text = myReader.GetString(3);
                 }
 
                 cnn.Close();
@@ -77,30 +76,36 @@ public class Edit_Account_Code : MonoBehaviour {
         catch (System.Exception err) {
             string errMessage = "Save Into UserInfo: " + err.Message;
             message.DisplayMessage(errMessage, 5f);
+            return;
         }
 
         cnn = new SqliteConnection(Connection_String.getSqlConnection);
         commandText = "UPDATE Login SET Password = @PASS WHERE UserID = @ID;";
         cmd = new SqliteCommand(commandText, cnn);
-        cmd.Parameters.AddWithValue("@PASS", password_txt.text);
+        //only the password's hash is stored, salted with the user's ID
+        cmd.Parameters.AddWithValue("@PASS", Hashing.ComputeHash(password_txt.text, User_Info_Stuff.userIDGetSet));
         cmd.Parameters.AddWithValue("@ID", User_Info_Stuff.userIDGetSet);
 
-        try {
-            {
-                cnn.Open();
-                SqliteDataReader myReader = cmd.ExecuteReader();
+        //a password left empty keeps the stored one
+        if (password_txt.text != string.Empty) {
+            try {
+                {
+                    cnn.Open();
+                    SqliteDataReader myReader = cmd.ExecuteReader();
 
-                cnn.Close();
-                cnn = null;
-                cmd.Dispose();
-                cmd = null;
-                myReader.Close();
-                myReader = null;
+                    cnn.Close();
+                    cnn = null;
+                    cmd.Dispose();
+                    cmd = null;
+                    myReader.Close();
+                    myReader = null;
+                }
             }
-        }
-        catch (System.Exception err) {
-            string errMessage = "Save Into Login: " + err.Message;
-            message.DisplayMessage(errMessage, 5f);
+            catch (System.Exception err) {
+                string errMessage = "Save Into Login: " + err.Message;
+                message.DisplayMessage(errMessage, 5f);
+                return;
+            }
         }
 
         User_Info_Stuff.userNameGetSet = Username_txt.text;

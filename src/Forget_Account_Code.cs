@@ -42,6 +42,7 @@ public class Forget_Account_Code : MonoBehaviour {
         catch (System.Exception err) {
             string errMessage = "Email Lookup: " + err.Message;
             message.DisplayMessage(errMessage, 5f);
+            return;
         }
 
         if (e_mailExists) {

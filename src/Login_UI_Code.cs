@@ -25,11 +25,15 @@ public class Login_UI_Code : MonoBehaviour {
         SqliteConnection cnn = new SqliteConnection(connectionString);
         SqliteCommand cmd = new SqliteCommand(commandString, cnn);
         cmd.Parameters.AddWithValue("@NAME", userName.text);
-        cmd.Parameters.AddWithValue("@PASSWORD", passWord.text);
 
         try {
             {
                 cnn.Open();
+                // The password is stored as its hash salted with the user's ID, so the ID is looked up first.
+                SqliteCommand idCmd = new SqliteCommand("SELECT UserID FROM UserInfo WHERE UserName = @NAME;", cnn);
+                idCmd.Parameters.AddWithValue("@NAME", userName.text);
+                cmd.Parameters.AddWithValue("@PASSWORD", Hashing.ComputeHash(passWord.text, Convert.ToInt32(idCmd.ExecuteScalar())));
+                idCmd.Dispose();
                 SqliteDataReader myReader = cmd.ExecuteReader();
 
                 if (myReader.HasRows) {

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using Mono.Data.Sqlite;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,6 +13,15 @@ public class OldMenuTests
 {
     static string Input(string path) { return Get<InputField>(path).text; }
     static string Message { get { return Text("SaveEOS/Message"); } }
+
+    static object Sql(string sql)
+    {
+        using (var c = new SqliteConnection("URI=file:" + Path.Combine(DataPath, "ElementsOfSurprise.db")))
+        {
+            c.Open();
+            return new SqliteCommand(sql, c).ExecuteScalar();
+        }
+    }
 
     static void Create(string user, string email, string first = "Ann")
     {
@@ -73,6 +84,7 @@ public class OldMenuTests
         Assert.Equal("annlee", User_Info_Stuff.userNameGetSet);
         Assert.Equal(1, User_Info_Stuff.userIDGetSet);
         Assert.Equal(0, User_Info_Stuff.moneyBalanceGetSet);
+        Assert.NotEqual("pw1", Sql("SELECT Password FROM Login WHERE UserID = 1"));
     }
 
     [Fact]
@@ -83,7 +95,7 @@ public class OldMenuTests
         LogIn("annlee", "pw1");
         Do("click SaveEOS/Main Menu Panel/Edit Account");
         const string e = "SaveEOS/Edit Account Panel/";
-        Assert.Equal(new[] { "Ann", "Lee", "annlee", "pw1", "annlee@example.com" }, new[] { "First Name", "Last Name", "Username", "Password", "Email" }.Select(f => Input(e + f)));
+        Assert.Equal(new[] { "Ann", "Lee", "annlee", "", "annlee@example.com" }, new[] { "First Name", "Last Name", "Username", "Password", "Email" }.Select(f => Input(e + f)));
         Do("click " + e + "Clear");
         Assert.All(new[] { "First Name", "Last Name", "Username", "Password", "Email" }, f => Assert.Equal("", Input(e + f)));
         Do("click " + e + "Back", "click SaveEOS/Main Menu Panel/Edit Account");
@@ -97,6 +109,37 @@ public class OldMenuTests
         Assert.True(Shown("SaveEOS/Main Menu Panel"));
         Do("click SaveEOS/Main Menu Panel/Edit Account");
         Assert.Equal("smith@example.com", Input(e + "Email"));
+        Assert.NotEqual("pw2", Sql("SELECT Password FROM Login WHERE UserID = 1"));
+        // Saved with the password left empty, the account keeps its password.
+        Do("type " + e + "First Name = Anna", "click " + e + "Save", "click SaveEOS/Main Menu Panel/Log Out");
+        LogIn("annsmith", "pw2");
+        Assert.True(Shown("SaveEOS/Main Menu Panel"));
+    }
+
+    [Fact]
+    public void LocalAccountPagesStopAtADatabaseError()
+    {
+        Open("SaveEOS");
+        NewUserAndBackToLogin("annlee");
+        const string fail = " BEGIN SELECT RAISE(ABORT, 'disk I/O error'); END;";
+        Sql("CREATE TRIGGER NoLogin BEFORE INSERT ON Login" + fail);
+        Create("boblee", "bob@example.com");
+        Assert.StartsWith("Insert Login: ", Message);
+        Assert.True(Shown("SaveEOS/Create Account Panel"));
+        Sql("CREATE TRIGGER NoUser BEFORE INSERT ON UserInfo" + fail);
+        Create("carlee", "carl@example.com");
+        Assert.StartsWith("Person Insert: ", Message);
+        Sql("DROP TRIGGER NoLogin; DROP TRIGGER NoUser; ALTER TABLE UserInfo RENAME TO Renamed;");
+        Create("carlee", "carl@example.com");
+        Assert.StartsWith("User Name Lookup: ", Message);
+        Assert.True(Shown("SaveEOS/Create Account Panel"));
+        Sql("ALTER TABLE Renamed RENAME TO UserInfo; CREATE TRIGGER NoUpdate BEFORE UPDATE ON UserInfo" + fail);
+        Do("click SaveEOS/Create Account Panel/Back");
+        LogIn("annlee", "pw1");
+        Do("click SaveEOS/Main Menu Panel/Edit Account", "type SaveEOS/Edit Account Panel/Username = annsmith", "click SaveEOS/Edit Account Panel/Save");
+        Assert.StartsWith("Save Into UserInfo: ", Message);
+        Assert.Equal("annlee", User_Info_Stuff.userNameGetSet);
+        Assert.True(Shown("SaveEOS/Edit Account Panel"));
     }
 
     [Fact]
