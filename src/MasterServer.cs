@@ -171,7 +171,8 @@ public class MasterServer : MonoBehaviour
     {
         User user = GrabUser(player);
 
-        user.UserAck = true;
+        if (user != null)
+            user.UserAck = true;
 
         Debug.Log("Player acknowledged");
     }
@@ -255,7 +256,8 @@ public class MasterServer : MonoBehaviour
 
         for (int i = 0; i < userList.Count; i++)
         {
-            if (userList[i].UserName == Username)
+            // only the connection the user logged in on can log that user out
+            if (userList[i].UserName == Username && userList[i].Player == player)
             {
                 DeleteUser(userList[i]);
                 try
@@ -393,7 +395,7 @@ public class MasterServer : MonoBehaviour
             sqlConn.Open(); // opens the connection for the server with the DB
             SqliteDataReader reader = sqlComm.ExecuteReader();
 
-            if (reader.HasRows) // verifies there's a data in the returned query
+            if (reader.Read()) // verifies there's a data in the returned query
             {
                 saltInt = (long)reader.GetValue(0);
                 saltString = saltInt.ToString();
@@ -439,7 +441,7 @@ public class MasterServer : MonoBehaviour
             sqlConn.Open(); // opens the connection for the server with the DB
             SqliteDataReader reader = sqlComm.ExecuteReader();
 
-            if (reader.HasRows) // verifies there's a data in the returned query
+            if (reader.Read()) // verifies there's a data in the returned query
             {
                 saltInt = (long)reader.GetValue(0);
                 saltString = saltInt.ToString();
@@ -704,6 +706,7 @@ public class MasterServer : MonoBehaviour
 
     public void DeleteUser(User user)
     {
+        LeaveQueue(user.Player);
         userList.Remove(user);
         numUsers--;
         UpdateNumUsersText();
@@ -833,20 +836,25 @@ public class MasterServer : MonoBehaviour
     [RPC]
     public void EnterQueue(NetworkPlayer player, int mode)
     {
+        // only a logged in user who waits in no queue yet enters one
+        User user = GrabUser(player);
+        if (user == null || twopqueue.Contains(user) || threepqueue.Contains(user) || fourpqueue.Contains(user))
+            return;
+
         switch (mode)
         {
             case 2:
-                twopqueue.Add(GrabUser(player));
+                twopqueue.Add(user);
                 nView.RPC("RecieveMessage", player, "You have entered the 2 person queue!", false);
                 nView.RPC("QueueConfirmation", player, mode);
                 break;
             case 3:
-                threepqueue.Add(GrabUser(player));
+                threepqueue.Add(user);
                 nView.RPC("RecieveMessage", player, "You have entered the 3 person queue!", false);
                 nView.RPC("QueueConfirmation", player, mode);
                 break;
             default:
-                fourpqueue.Add(GrabUser(player));
+                fourpqueue.Add(user);
                 nView.RPC("RecieveMessage", player, "You have entered the 4 person queue!", false);
                 nView.RPC("QueueConfirmation", player, mode);
                 break;
@@ -991,8 +999,10 @@ public class MasterServer : MonoBehaviour
             losers.Add(d);
         }
 
-        int scoreIncrease = WIN_POINTS / winners.Count;
-        int scoreDecrease = WIN_POINTS / losers.Count;
+        // points only move from losers to winners, so with no loser or no winner none move
+        bool pointsMove = winners.Count > 0 && losers.Count > 0;
+        int scoreIncrease = pointsMove ? WIN_POINTS / winners.Count : 0;
+        int scoreDecrease = pointsMove ? WIN_POINTS / losers.Count : 0;
 
         //Calculate and set scores in db
         int newASc;
@@ -1060,8 +1070,10 @@ public class MasterServer : MonoBehaviour
             losers.Add(c);
         }
 
-        int scoreIncrease = WIN_POINTS / winners.Count;
-        int scoreDecrease = WIN_POINTS / losers.Count;
+        // points only move from losers to winners, so with no loser or no winner none move
+        bool pointsMove = winners.Count > 0 && losers.Count > 0;
+        int scoreIncrease = pointsMove ? WIN_POINTS / winners.Count : 0;
+        int scoreDecrease = pointsMove ? WIN_POINTS / losers.Count : 0;
 
         //Calculate and set scores in db
         int newASc;
@@ -1102,7 +1114,7 @@ public class MasterServer : MonoBehaviour
         {
             newASc = MMR.AdjRat2(a.UserScore, b.UserScore, 0f);
         }
-        else if (aw && bw)
+        else // both won or both lost: a draw
         {
             newASc = MMR.AdjRat2(a.UserScore, b.UserScore, 0.5f);
         }

@@ -87,6 +87,8 @@ public class MasterServerConnector : MonoBehaviour
             {
                 if (GUI.Button(new Rect(100f, 300 + (i * 150f), 200f, 100f), hostData[i].gameName))
                 {
+                    // a peer cannot be server and client at once, so this peer stops hosting to join
+                    Network.Disconnect();
                     Network.Connect(hostData[i].guid);
                 }
             }

@@ -20,7 +20,7 @@ public class NetworkInfo
         float mStartPingTime = Time.realtimeSinceStartup;
         float mEndPingTime = mStartPingTime + mSPingWaitTime;
 
-        while (!FindServerPing.isDone)
+        while (!FindServerPing.isDone && Time.realtimeSinceStartup < mEndPingTime)
         {
             if (mStartPingTime < mEndPingTime)
             {
@@ -30,7 +30,6 @@ public class NetworkInfo
             }
         }
 
-        mSPingWaitTime = FindServerPing.time;
         return FindServerPing.isDone;
     }    
     

@@ -220,7 +220,7 @@ public class Server : MonoBehaviour {
 
     public void LoadOnlineMatch(int players) {
         Match.numPlayers = players;
-        Match.localMatch = true;
+        Match.localMatch = false;
         Application.LoadLevel("BasicMatch");
     }
 

@@ -125,9 +125,9 @@ public class ServerScript : MonoBehaviour {
 
     #region server RPCs
     [RPC]
-    public void PlayerNumberRequest()
+    public void PlayerNumberRequest(NetworkPlayer player)
     {
-        nView.RPC("SetPlayerNumber", RPCMode.OthersBuffered, playerNum);
+        nView.RPC("SetPlayerNumber", player, playerNum);
         playerNum += 1;
     }
 

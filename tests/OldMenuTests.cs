@@ -232,6 +232,10 @@ public class OldMenuTests
         Assert.Contains("gui button \"build_host\"", GUI.drawn);
         Assert.Contains("gui button \"Requestlist\"", GUI.drawn);
         Do("gui Requestlist");
+        // Picking a listed host stops hosting and connects to it.
+        Do("gui build_host");
+        Until(() => Logged("Failedtoconnect:ConnectionFailed"));
+        Assert.False(Logged("Already connected"));
         Network.Disconnect();
 
         var bench = new GameObject("Benchmark").AddComponent<TMPro.Examples.Benchmark03>();

@@ -72,12 +72,24 @@ public class OnlineMatchTests
             Do("click Menu/Main Menu Panel/Battle Online", "click Menu/Battle Online!/2 Players");
             AccountTests.Expect("You have entered the 2 person queue!");
             Until(() => Text(Queue) == "Number in two queue: 1");
+            // A second click does not queue the same user twice.
+            Do("click Menu/Battle Online!/2 Players");
+            Wait(2f);
+            Assert.Null(Find("Match"));
             Do("click Menu/Battle Online!/Leave Queue");
             Assert.Equal("", Text(Queue));
             t.other.Send("click Menu/Main Menu Panel/Battle Online", "click Menu/Battle Online!/2 Players");
             Until(() => t.other.Show("Menu/Battle Online!/NumInQueue").EndsWith("\"Number in two queue: 1\""));
             Wait(2f);
             Assert.Null(Find("Match"));
+            Assert.Equal(Servers.TrimEnd('/'), t.server.Show(Servers.TrimEnd('/')));
+            // A user who logs out leaves the queue.
+            t.other.Send("click Menu/Battle Online!/Back", "click Menu/Main Menu Panel/Logout");
+            Until(() => t.other.Show("Menu/TextMessage").EndsWith("\"Logout successful!\""));
+            Do("click Menu/Battle Online!/2 Players");
+            Wait(2f);
+            Assert.Null(Find("Match"));
+            Assert.Equal("Number in two queue: 1", Text(Queue));
             Assert.Equal(Servers.TrimEnd('/'), t.server.Show(Servers.TrimEnd('/')));
         }
     }

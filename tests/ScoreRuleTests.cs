@@ -60,6 +60,7 @@ public class ScoreRuleTests
         Assert.Equal(new[] { 116, 84 }, Settle(new[] { 100, 100 }, true, false));
         Assert.Equal(new[] { 84, 116 }, Settle(new[] { 100, 100 }, false, true));
         Assert.Equal(new[] { 100, 100 }, Settle(new[] { 100, 100 }, true, true));
+        Assert.Equal(new[] { 100, 100 }, Settle(new[] { 100, 100 }, false, false));
         Assert.Equal(new[] { 29, 371 }, Settle(new[] { 0, 400 }, true, false));
         Assert.Equal(new[] { 402, -2 }, Settle(new[] { 400, 0 }, true, false));
     }
@@ -69,6 +70,8 @@ public class ScoreRuleTests
     {
         Assert.Equal(new[] { 30, -15, -15 }, Settle(new[] { 0, 0, 0 }, true, false, false));
         Assert.Equal(new[] { 15, 15, -30 }, Settle(new[] { 0, 0, 0 }, true, true, false));
+        Assert.Equal(new[] { 5, 5, 5 }, Settle(new[] { 5, 5, 5 }, true, true, true));
+        Assert.Equal(new[] { 5, 5, 5 }, Settle(new[] { 5, 5, 5 }, false, false, false));
     }
 
     [Fact]
@@ -77,5 +80,7 @@ public class ScoreRuleTests
         Assert.Equal(new[] { -20, 60, -20, -20 }, Settle(new[] { 0, 0, 0, 0 }, false, true, false, false));
         Assert.Equal(new[] { 30, -30, 30, -30 }, Settle(new[] { 0, 0, 0, 0 }, true, false, true, false));
         Assert.Equal(new[] { 20, 20, 20, -60 }, Settle(new[] { 0, 0, 0, 0 }, true, true, true, false));
+        Assert.Equal(new[] { 5, 5, 5, 5 }, Settle(new[] { 5, 5, 5, 5 }, true, true, true, true));
+        Assert.Equal(new[] { 5, 5, 5, 5 }, Settle(new[] { 5, 5, 5, 5 }, false, false, false, false));
     }
 }
