@@ -271,7 +271,7 @@ public class Card : MonoBehaviour
         }
         Match2.script.CalcScores();
         // This snaps the y angle to exactly 180 so stepping errors do not build up.
-        transform.localEulerAngles = new Vector3(transform.rotation.y, 180f, transform.rotation.z);
+        transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, 180f, transform.localEulerAngles.z);
         if (flipReveal)
         {
             yield return new WaitForSeconds(.2f);

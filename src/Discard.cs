@@ -89,7 +89,8 @@ public class Discard : CardContainer
 
     /// <summary>
     /// Returns the top card and moves the second up into the top slot. When more than two cards are
-    /// held, cardList[0] fills the second slot. An empty pile logs and returns null.
+    /// held, the last card of cardList, the one buried most recently, fills the second slot. An
+    /// empty pile logs and returns null.
     /// </summary>
     public Card SendCard()
     {
@@ -117,8 +118,8 @@ public class Discard : CardContainer
             numCards--;
             Card sendCard = topCard;
             SetTopCard(secondCard);
-            SetSecondCard(cardList[0]);
-            cardList.RemoveAt(0);
+            SetSecondCard(cardList[cardList.Count - 1]);
+            cardList.RemoveAt(cardList.Count - 1);
             return sendCard;
         }
         return null;

@@ -76,9 +76,7 @@ public class Leaderboard : MonoBehaviour {
             textContainerRect.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, 0, usernameText.preferredHeight);
         }
 
-        // This only compares score against username, so when rank is taller than both, a score
-        // taller than username still resizes the container to the score height.
-        if (scoreText.preferredHeight > usernameText.preferredHeight)
+        if (scoreText.preferredHeight > Mathf.Max(rankText.preferredHeight, usernameText.preferredHeight))
         {
             textContainerRect.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, 0, scoreText.preferredHeight);
         }

@@ -751,9 +751,10 @@ public class Match : MonoBehaviour
         }
 
         yield return new WaitForSeconds(3.0f);
-        // The deal that could not happen on an empty deck is done here, before the match is
-        // allowed to go on.
-        Match.script.Deal();
+        // When Deal started the recycle on an empty deck, the deal that could not happen is done
+        // here, before the match is allowed to go on.
+        if (Match.suspendMatch)
+            Match.script.Deal();
         Match.suspendMatch = false;
     }
 
@@ -854,9 +855,9 @@ public class Match : MonoBehaviour
             Player player = players[i];
             player.SetCamera();
         }
-        // The deck follows the active player; playerTurn must be a seated player here, because
-        // Actor.Match has no entry in this list.
-        Match.script.deckMover.SetTarget(playerDeckPositions[(int)playerTurn]);
+        // The deck follows the active player; Actor.Match has no entry in this list, so on the
+        // match's turn the deck goes to the match itself.
+        Match.script.deckMover.SetTarget(playerTurn == Actor.Match ? gameObject : playerDeckPositions[(int)playerTurn]);
     }
 
     public void PushCameraPosition(int Pos)

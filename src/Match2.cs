@@ -132,13 +132,13 @@ public class Match2 : MonoBehaviour{
     public void MatchSwapClientRequest(int cardNum) {
         MatchController.script.MatchSwapClientRequest(cardNum);
         RPCtimeout = true;
-        StartCoroutine(SetRPCtimeout());
+        StartCoroutine("SetRPCtimeout");
     }
     //clicks a skip turn button, sets the timout, then a command also to help me recieve it in match controller. 
     public void SkipTurnClientRequest() {
         MatchController.script.SkipTurnClientRequest();
         RPCtimeout = true;
-        StartCoroutine(SetRPCtimeout());
+        StartCoroutine("SetRPCtimeout");
     }
     //requests the extra card from the match controller. 
     public void ExtraCardClientRequest(){
@@ -149,7 +149,7 @@ public class Match2 : MonoBehaviour{
     public void FlipCardClientRequest(int index){
         MatchController.script.FlipCardsClientRequest(index);
         RPCtimeout = true;
-        StartCoroutine(SetRPCtimeout());
+        StartCoroutine("SetRPCtimeout");
     }
     #endregion
     //sets the number of the local player. 
@@ -280,7 +280,7 @@ public class Match2 : MonoBehaviour{
     //advances the player turn. to the camera set up. 
     public void AdvanceTurn() {
         Timer.script.StartTimer(turnLength +3.0f, "ForcePlayerTurn");
-        StopCoroutine(SetRPCtimeout());
+        StopCoroutine("SetRPCtimeout");
         StartCoroutine(PushCameraPos());
         if (!finalRotation) {
             fields[(int)currentPlayersTurn].CountRevealedCards();

@@ -8,6 +8,7 @@ public class Message : MonoBehaviour {
 
     public void DisplayMessage(string message, float delay) {
         IEnumerator displayMessage = ShowMessage(message, delay);
+        StopAllCoroutines();
         StartCoroutine(displayMessage);
     }
 

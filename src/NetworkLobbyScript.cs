@@ -27,7 +27,7 @@ public class NetworkLobbyScript : MonoBehaviour {
             float timer = Time.realtimeSinceStartup;
             float targetTimer = timer + targetTime;
             while(!pinger.isDone && timer < targetTimer) {
-                timer += .01f;
+                timer = Time.realtimeSinceStartup;
                 Debug.Log(timer);
             }
             if (!pinger.isDone) {

@@ -174,6 +174,7 @@ namespace UnityEngine
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
         public static float Clamp(float f, float min, float max) { return f < min ? min : f > max ? max : f; }
+        public static float Max(float a, float b) { return Math.Max(a, b); }
     }
 
     public static class Random

@@ -83,12 +83,12 @@ public class MatchRuleTests
         Assert.Equal(new[] { c[0], c[1] }, discard.cardList);
         Assert.Same(c[3], discard.SendCard());
         Assert.Same(c[2], discard.topCard);
-        Assert.Same(c[0], discard.secondCard);
+        Assert.Same(c[1], discard.secondCard);
         Assert.Same(c[2], discard.SendCard());
-        Assert.Same(c[0], discard.SendCard());
-        Assert.Same(c[1], discard.topCard);
-        Assert.Null(discard.secondCard);
         Assert.Same(c[1], discard.SendCard());
+        Assert.Same(c[0], discard.topCard);
+        Assert.Null(discard.secondCard);
+        Assert.Same(c[0], discard.SendCard());
         Assert.Equal(0, discard.numCards);
         Assert.All(c, card => Assert.True(card.revealedCard));
     }
